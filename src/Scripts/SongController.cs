@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using LitJson;
+
+public static class SongController
+{
+	
+	public static List<SongData> listLoadedSongDatas=new List<SongData>();
+
+
+	
+	public static void LoadSongDatas()
+	{
+		for (int i=1;i<31;i++)
+		{
+			TextAsset a = Resources.Load("Song_" + i) as TextAsset;
+			if(a == null || String.IsNullOrEmpty(a.text))
+			{
+				Debug.Log("Такого уровня нету");
+				return;
+			}
+		 string[] sepp1=new string[] {"<>"};
+		string[] tmp_pars = a.text.Split( sepp1, StringSplitOptions.RemoveEmptyEntries);
+		
+		string inputText = tmp_pars[1].Replace(";", ",").Replace(" ", string.Empty).Replace("\t", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty).Replace("\\", string.Empty).Replace("\"+\"", string.Empty);
+
+			sepp1=new string[] {"^"};
+	  tmp_pars = tmp_pars[0].Split(sepp1, StringSplitOptions.RemoveEmptyEntries);
+		SongData tmp_sd=new SongData();
+		tmp_sd.id_song=i;
+		tmp_sd.name_singer=tmp_pars[0];
+		tmp_sd.name_song=tmp_pars[1];
+		tmp_sd.song_data=inputText;
+
+		listLoadedSongDatas.Add(tmp_sd);
+		}
+	}
+
+
+
+	public static Dictionary<int, VerseOf> GetSong(int _id)
+	{
+		List<string> tmp_firsthand_notes_codes_with_fantoms=new List<string>();
+		string [] sep  = new string[] { "," };
+		JsonData jsonvale = JsonMapper.ToObject(listLoadedSongDatas[_id-1].song_data);
+		Dictionary<int, VerseOf> tmp_listVerse = new Dictionary<int, VerseOf>();
+
+		//ДЕЛЕНИЕ ПО КУПЛЕТАМ
+		for (int i=0;i< jsonvale["musics"].Count;i++)
+		{
+			string tmp=jsonvale["musics"][i]["scores"][1].ToString();
+			tmp = tmp.Replace(";", ",");
+			string [] tmp_pars = tmp.Split( sep, StringSplitOptions.RemoveEmptyEntries  );
+			
+			tmp_firsthand_notes_codes_with_fantoms.Clear();
+			for (int k = 0; k < tmp_pars.Length; k++)
+			{
+				string f_duplicate = "empty";
+				string code_str=("U");
+				int start = tmp_pars[k].IndexOf("[");
+				if (start != -1)
+				{
+					int end = tmp_pars[k].IndexOf("]", start);
+					int count_x = tmp_pars[k].Length - start + 1;
+					int count_y = tmp_pars[k].Length - end;
+					code_str = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
+					f_duplicate = tmp_pars[k].Substring(0, start);
+				}
+				float multiple = 1;
+				if (code_str.Length == 1)
+				{
+					multiple = GetCountNoteInCode(code_str);
+				}
+
+				if (code_str.Length == 2)
+				{
+					multiple += GetCountNoteInCode(code_str.Substring(0, 1));
+					multiple += GetCountNoteInCode(code_str.Substring(1, 1));
+				}
+
+				if (code_str.Length == 3)
+				{
+					multiple += GetCountNoteInCode(code_str.Substring(0, 1));
+					multiple += GetCountNoteInCode(code_str.Substring(1, 1));
+					multiple += GetCountNoteInCode(code_str.Substring(2, 1));
+				}
+				
+				for (int t = 0; t < multiple; t++)
+				{
+					if (t == 0)
+					{
+						tmp_firsthand_notes_codes_with_fantoms.Add(f_duplicate);
+					}
+					else
+					{
+						tmp_firsthand_notes_codes_with_fantoms.Add(string.Empty);
+                    }
+				}
+
+
+			}
+			
+			//формируем класс опредленных нот с фантомами
+			List<Note> tmp_list_notes=new List<Note>();
+			VerseOf tmp2 = new VerseOf();
+			int index_fantom = 0;
+			tmp2.baseBeats = jsonvale["musics"][i]["baseBeats"].ToString();
+			tmp2.speed = int.Parse(jsonvale["musics"][i]["speed"].ToString());
+            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(tmp2.speed);
+			tmp2.id = i;
+			string tmp_ver = jsonvale["musics"][i]["scores"][0].ToString();
+			tmp_ver = tmp_ver.Replace(";", ",");
+			tmp_pars = tmp_ver.Split(sep, StringSplitOptions.RemoveEmptyEntries);
+
+            int iterator_chetn_models = 0;
+
+			for (int k = 0; k < tmp_pars.Length; k++)
+			{
+				Note tmp3 = new Note();
+				string str_code = "U";
+				if (tmp_pars[k].Contains("("))
+				{
+                    int koef_start_time = tmp_pars[k].IndexOf("(");
+					int koef_end_time = tmp_pars[k].IndexOf(")", koef_start_time);
+					int count_x = tmp_pars[k].Length - koef_start_time + 1;
+					int count_y = tmp_pars[k].Length - koef_end_time;
+					string tmp_str = tmp_pars[k].Substring(koef_start_time + 1, (count_x - count_y - 2));
+                    string delay_for_first_hand = tmp_pars[k].Substring(0, koef_start_time);
+                    if (string.IsNullOrEmpty(delay_for_first_hand))
+                        delay_for_first_hand = "0";
+                    tmp3.time_delay_for_firsthand_notes= float.Parse(delay_for_first_hand);
+
+                    string [] sep3  = new string[] { "." };
+					string[] tmp_ne_pars = tmp_str.Split(sep3, StringSplitOptions.RemoveEmptyEntries);
+					//ЗНАЧИТ ЭТО ПЕРВЫЕ РУКИ СОБОРКА
+					for (int t = 0; t < tmp_ne_pars.Length; t++)
+					{
+						tmp3.listNotesFirstHand.Add(tmp_ne_pars[t]);
+					}
+
+
+				}
+				//дополнительный заход на анализ, есть ли в ноте дополник в квадратных скобках
+				int test = tmp_pars[k].IndexOf("[");
+				if (test != -1)
+				{
+					int start = tmp_pars[k].IndexOf("[");
+					int end = tmp_pars[k].IndexOf("]", start);
+					int count_x = tmp_pars[k].Length - start + 1;
+					int count_y = tmp_pars[k].Length - end;
+					str_code = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
+					if (!tmp_pars[k].Contains("("))
+					{
+						tmp3.listNotesFirstHand.Add(tmp_pars[k].Substring(0, start));
+
+					}
+				}
+				else
+				{
+					str_code = tmp_pars[k];
+				}
+
+				tmp3.cod = str_code; 
+
+
+
+				//определяет кол-во моделей поставленных
+				float model_count = 0;
+				if (str_code.Length == 1)
+				{
+					model_count = GetCountNoteInCode(str_code);
+				}
+
+				if (str_code.Length == 2)
+				{
+					model_count += GetCountNoteInCode(str_code.Substring(0, 1));
+					model_count += GetCountNoteInCode(str_code.Substring(1, 1));
+				}
+
+				if (str_code.Length == 3)
+				{
+					model_count += GetCountNoteInCode(str_code.Substring(0, 1));
+					model_count += GetCountNoteInCode(str_code.Substring(1, 1));
+					model_count += GetCountNoteInCode(str_code.Substring(2, 1));
+				}
+
+				
+					for (int j = 0; j < model_count; j++)
+					{
+						if (str_code != ("M"))
+						{
+							tmp3.listSecondNotes.Add(new SecondHandNote(tmp_firsthand_notes_codes_with_fantoms[index_fantom]));
+							index_fantom++;
+                            iterator_chetn_models = 0;
+						}
+
+						//обеработка средних нот, они дуют фантомов с шагом через единоицу
+						if (str_code == ("M")&&(iterator_chetn_models%2==0))
+						{
+							tmp3.listSecondNotes.Add(new SecondHandNote(tmp_firsthand_notes_codes_with_fantoms[index_fantom]));
+							index_fantom++;
+						}
+						
+					}
+				if (str_code == ("M"))
+					iterator_chetn_models++;
+
+
+					tmp_list_notes.Add(tmp3);
+				
+			}
+
+			tmp2.listFirstHand = tmp_list_notes;
+			tmp_listVerse.Add(i, tmp2);
+		}
+
+
+
+
+	return tmp_listVerse;
+	}
+
+	public static float GetCountNoteInCode(string _code)
+	{
+		float tmp = 1;
+		if (_code == "M")
+		{
+			tmp = 0.5f;
+		}
+		else
+		if (_code == "K")
+		{
+			tmp = 2f;
+		}
+		else
+		if (_code == "KM")
+		{
+			tmp = 3f;
+		}
+		else
+		if (_code == "J")
+		{
+			tmp = 4f;
+		}
+		return tmp;
+	}
+
+}

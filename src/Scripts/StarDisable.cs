@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StarDisable : MonoBehaviour
+{
+    public void StarDeactive()
+    {
+        gameObject.SetActive(false);
+    }
+
+}
