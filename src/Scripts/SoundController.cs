@@ -53,6 +53,7 @@ public class SoundController : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		AudioListener.volume = PlayerPrefs.GetFloat("AudioVolume", 1);
 		StartCoroutine(LoadPluginSound());
 	}
 

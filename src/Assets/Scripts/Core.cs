@@ -108,6 +108,8 @@ public class Core : MonoBehaviour {
 		if(StaticUserData.total_score >= 20000){
 			StaticUserData.total_score -= 20000;
 			PlayerPrefs.SetInt("Ads", 1);
+			SaveManager.GetInstance().SM_setTotalScore(StaticUserData.total_score);
+			UpdateScores();
 			mc_Menu_GUI.CloseAds_Store();
 		}
 	}
@@ -191,6 +193,7 @@ public class Core : MonoBehaviour {
             }
 		}
 		UpdateScores();
+		SaveManager.GetInstance().SM_setTotalScore(StaticUserData.total_score);
 		SaveManager.GetInstance().SM_setSongsData();
     }
 

@@ -22,6 +22,7 @@ public class Menu_GUI : MonoBehaviour {
 
     void Awake()
     {
+        StartCoroutine(WaitForLoadBannerController());
     }
 
     public void UpdateMenu(){

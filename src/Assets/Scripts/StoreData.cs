@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class StoreData {
+
+	public int id_item;
+	public int price_item;
+}
