@@ -3,6 +3,7 @@
 // typed commands as touches and button presses, frames of game time, and the screen as text.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -217,16 +218,16 @@ public class Game {
 		switch(w[0]){
 		case "touch":
 			if(Input.touchCount > 0) Finger(TouchPhase.Ended, Input.mousePosition);
-			Finger(TouchPhase.Began, new Vector2(float.Parse(w[1]), float.Parse(w[2])));
+			Finger(TouchPhase.Began, new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
 			break;
 		case "move":
-			Finger(TouchPhase.Moved, new Vector2(float.Parse(w[1]), float.Parse(w[2])));
+			Finger(TouchPhase.Moved, new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
 			break;
 		case "release":
 			Finger(TouchPhase.Ended, Input.mousePosition);
 			break;
 		case "wait":
-			for(int i = Mathf.RoundToInt(float.Parse(w[1]) * 60); i > 0 && !Host.quit; i--) Host.Frame();
+			for(int i = Mathf.RoundToInt(float.Parse(w[1], CultureInfo.InvariantCulture) * 60); i > 0 && !Host.quit; i--) Host.Frame();
 			break;
 		case "key" when w.Length > 1 && w[1] == "escape":
 			Host.Key(KeyCode.Escape);

@@ -454,7 +454,6 @@ namespace UnityEngine {
 			Input.key = KeyCode.None;
 			AudioListener.volume = 1;
 			PlayerPrefs.prefs = null;
-			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		}
 
 		// The scene is loaded: its active objects awake, in the order they were made.

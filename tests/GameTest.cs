@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -13,6 +14,7 @@ public abstract class GameTest : IDisposable {
 	protected readonly StringWriter printed = new StringWriter();
 	protected Game game;
 	readonly TextWriter console = Console.Out;
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected GameTest(){
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("piano").FullName;
@@ -22,6 +24,7 @@ public abstract class GameTest : IDisposable {
 
 	public void Dispose(){
 		Console.SetOut(console);
+		CultureInfo.CurrentCulture = culture;
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 
@@ -49,7 +52,7 @@ public abstract class GameTest : IDisposable {
 	}
 
 	protected string Tap(NodeData nd){
-		return Do("touch " + game.ScreenPoint(nd.tr.position).x + " " + (Bottom(nd) + 10));
+		return Do(FormattableString.Invariant($"touch {game.ScreenPoint(nd.tr.position).x} {Bottom(nd) + 10}"));
 	}
 
 	// Touches each tile as it comes low on the screen, until the condition holds.
@@ -73,7 +76,7 @@ public abstract class GameTest : IDisposable {
 	protected string EmptyLane(){
 		float y = Bottom(Next()) + 10;
 		int x = Enumerable.Range(0, 4).Select(lane => lane * 120 + 60).First(lx => !Physics2D.Raycast(Camera.main.ScreenToWorldPoint(new Vector3(lx, y)), Vector2.zero, 0, 1 << 8).collider.CompareTag("Note"));
-		return "touch " + x + " " + y;
+		return FormattableString.Invariant($"touch {x} {y}");
 	}
 
 	// A miss, then the game over and its ad.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,7 +22,7 @@ public class RuleTests : GameTest {
 		Start();
 		Dictionary<int, VerseOf> song = GetSong(Song(
 			"\"c4[L],(c4.e4)[K],0.2(c4.e4.g4)[KL],d4[M],e4[M],g4[J]\",\"c3[L],d3[L],e3[L],f3[L],g3[L],a3[L],b3[L],c4[L],0.1(d4.g4)[L],e4[L],f4[L]\"",
-			"\"e4[L]\",\"c2[L]\""));
+			"\"e4[KL],g4[L]\",\"c2[KL],d2[L]\""));
 		List<Note> tiles = song[0].listFirstHand;
 		Assert.Equal(new[] { "L", "K", "KL", "M", "M", "J" }, tiles.Select(n => n.cod));
 		Assert.Equal(new[] { "c4", "c4.e4", "c4.e4.g4", "d4", "e4", "g4" }, tiles.Select(n => string.Join(".", n.listNotesFirstHand)));
@@ -31,6 +32,7 @@ public class RuleTests : GameTest {
 		Assert.Equal(6, song[1].speed);
 		Assert.Equal("0.5", song[1].baseBeats);
 		Assert.Equal("e4", song[1].listFirstHand[0].listNotesFirstHand[0]);
+		Assert.Equal(new[] { "c2  ", "d2" }, song[1].listFirstHand.Select(n => string.Join(" ", n.listSecondNotes.Select(s => s.note))));
 	}
 
 	[Fact]
@@ -78,10 +80,17 @@ public class RuleTests : GameTest {
 		Assert.DoesNotContain(Host.objects, o => o.name.EndsWith(" miss") && o.activeInHierarchy);
 	}
 
-	[Fact]
-	public void A_chord_sounds_at_once_and_a_delay_token_one_note_after_another(){
+	[Theory]
+	[InlineData("")]
+	[InlineData("ru-RU")]
+	public void A_chord_sounds_at_once_and_a_delay_token_one_note_after_another(string culture){
+		CultureInfo.CurrentCulture = new CultureInfo(culture);
 		Start();
 		Play();
+		NodeData chord = PlayTo(nd => nd.mc_Note.listNotesFirstHand.Count == 2);
+		printed.GetStringBuilder().Clear();
+		Tap(chord);
+		Assert.Equal("note d4\nnote g3\nnote g2\nnote d3\n", printed.ToString());
 		NodeData tile = PlayTo(nd => nd.mc_Note.listNotesFirstHand.Count > 2);
 		printed.GetStringBuilder().Clear();
 		Tap(tile);

@@ -67,7 +67,7 @@ public static class SongController
 					code_str = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
 					f_duplicate = tmp_pars[k].Substring(0, start);
 				}
-				float multiple = 1;
+				float multiple = 0;
 				if (code_str.Length == 1)
 				{
 					multiple = GetCountNoteInCode(code_str);
@@ -129,7 +129,7 @@ public static class SongController
                     string delay_for_first_hand = tmp_pars[k].Substring(0, koef_start_time);
                     if (string.IsNullOrEmpty(delay_for_first_hand))
                         delay_for_first_hand = "0";
-                    tmp3.time_delay_for_firsthand_notes= float.Parse(delay_for_first_hand);
+                    tmp3.time_delay_for_firsthand_notes= float.Parse(delay_for_first_hand, System.Globalization.CultureInfo.InvariantCulture);
 
                     string [] sep3  = new string[] { "." };
 					string[] tmp_ne_pars = tmp_str.Split(sep3, StringSplitOptions.RemoveEmptyEntries);

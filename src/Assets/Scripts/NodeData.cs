@@ -130,10 +130,10 @@ public class NodeData : MonoBehaviour {
 					string zazazazaza = _notes.Substring(index_time_notes + 1, first_spot - second_spot - 2);
 
 					if(index_time_notes != 0){
-						float _timer = float.Parse(_notes.Substring(0, index_time_notes));
+						float _timer = float.Parse(_notes.Substring(0, index_time_notes), System.Globalization.CultureInfo.InvariantCulture);
 						StartCoroutine(PlayCascadSecondHend(zazazazaza, _timer));
 					} else {
-						SoundController.GetInstance().PlayNoteSecondHand(zazazazaza);
+						foreach(string note in zazazazaza.Split('.')) SoundController.GetInstance().PlayNoteSecondHand(note);
 					}
 				}
 			} else {
