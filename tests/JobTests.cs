@@ -89,7 +89,7 @@ public class JobTests : GameTest {
 		AutoPlay(() => game.play_map.isArcadaMode);
 		AutoPlay(() => game.core.endless.activeSelf);
 		Assert.Contains("endless", game.Screen());
-		Assert.True(game.core.mc_MoveCamera.GEtSpeedBeats() > 5);
+		Assert.True(game.core.mc_MoveCamera.GetSpeedBeats() > 5);
 		AutoPlay(() => !game.core.endless.activeSelf);
 	}
 

@@ -18,7 +18,7 @@ public class PlayMap : MonoBehaviour
     private int step_to_stars=0;
     private int curent_iterator_for_stars = 0;
 
-    private float acrade_accelerator = 0;
+    private float arcade_accelerator = 0;
 
     public int ads_iteraor = 0;
 
@@ -150,21 +150,21 @@ public class PlayMap : MonoBehaviour
 
     void InitSizeGame()
     {
-        float ScreenWidth = Screen.width / 4f;
-        float ScreenHeight = ScreenWidth / 2f;
-        Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(ScreenWidth, 0, 0));
+        float way_width = Screen.width / 4f;
+        float half_way_width = way_width / 2f;
+        Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(way_width, 0, 0));
 
         Vector3 v2 = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
         float w = ((v.x - v2.x) * 100)/ 1.465f;
         size_scale_node = (1.1f * w)/ 100;
 
-        Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(ScreenHeight, 0, 0));
+        Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(half_way_width, 0, 0));
         listWayPositions.Add(v3.x);
-        Vector3 v4 = Camera.main.ScreenToWorldPoint(new Vector3(ScreenHeight*3, 0, 0));
+        Vector3 v4 = Camera.main.ScreenToWorldPoint(new Vector3(half_way_width*3, 0, 0));
         listWayPositions.Add(v4.x);
-        Vector3 v5 = Camera.main.ScreenToWorldPoint(new Vector3(ScreenHeight*5, 0, 0));
+        Vector3 v5 = Camera.main.ScreenToWorldPoint(new Vector3(half_way_width*5, 0, 0));
         listWayPositions.Add(v5.x);
-        Vector3 v6 = Camera.main.ScreenToWorldPoint(new Vector3(ScreenHeight*7, 0, 0));
+        Vector3 v6 = Camera.main.ScreenToWorldPoint(new Vector3(half_way_width*7, 0, 0));
         listWayPositions.Add(v6.x);
 
         Transform tmp_tr = Core.GetInstance().mc_MoveCamera.listBgs_borders_1[0];
@@ -193,7 +193,7 @@ public class PlayMap : MonoBehaviour
         select_nodeData = null;
          isGenerateSong = true;
         isArcadaMode = false;
-        acrade_accelerator = 0;
+        arcade_accelerator = 0;
         Core.GetInstance().endless.SetActive(false);
         listSongNotes = SongController.GetSong(Core.GetInstance().current_song_id);
         int tmp_count = 0;
@@ -262,13 +262,13 @@ public class PlayMap : MonoBehaviour
 
         float pos_y = -1;
         int way = 0;
-        int exclusw_way = 0;
+        int exclude_way = 0;
         if (listNodesInWork.Count > 1)
         {
             NodeData tmp_nd = listNodesInWork[listNodesInWork.Count-2];
             pos_y = tmp_nd.top_point.position.y;
             way = tmp_nd.way;
-            exclusw_way = tmp_nd.way;
+            exclude_way = tmp_nd.way;
             if (nd.cod_id == ("M_0.5")) count_m_code++;
             if (nd.cod_id != ("M_0.5")) count_m_code = 0;
             if (tmp_nd.cod_id == ("M_0.5") && nd.cod_id == ("M_0.5"))
@@ -285,20 +285,20 @@ public class PlayMap : MonoBehaviour
                 if (listNodesInWork.Count > 2)
                 {
                     NodeData tmp_nd2 = listNodesInWork[listNodesInWork.Count - 3];
-                    exclusw_way = tmp_nd2.way;
+                    exclude_way = tmp_nd2.way;
                 }
             }
             if (listNodesInWork.Count > 2 && tmp_nd.cod_id == ("M_0.5") && nd.cod_id!= ("M_0.5"))
             {
                     NodeData tmp_nd2 = listNodesInWork[listNodesInWork.Count - 3];
-                    exclusw_way = tmp_nd2.way;
+                    exclude_way = tmp_nd2.way;
             }
         }
 
 
 
 
-        int tmp = GetRandomWay(way,exclusw_way);
+        int tmp = GetRandomWay(way,exclude_way);
         nd.way = tmp;
         nd.tr.position = new Vector3(listWayPositions[tmp] , pos_y, nd.tr.position.z);
 		nd.mc_Note= listSongNotes[last_pos_in_vert].listFirstHand[last_pos_in_song];
@@ -315,8 +315,8 @@ public class PlayMap : MonoBehaviour
 
         if (isArcadaMode)
         {
-            acrade_accelerator += 0.02f;
-            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(listSongNotes[last_pos_in_vert].speed+acrade_accelerator);
+            arcade_accelerator += 0.02f;
+            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(listSongNotes[last_pos_in_vert].speed+arcade_accelerator);
         }
 
     }
@@ -357,18 +357,18 @@ public class PlayMap : MonoBehaviour
         _nd.isUse = false;
 	}
 
-    int GetRandomWay(int _exlusiv, int _exlusiv2)
+    int GetRandomWay(int _exclude_way_1, int _exclude_way_2)
     {
-        List<int> exclus = new List<int>();
+        List<int> free_ways = new List<int>();
         for (int i = 0; i < 4; i++)
         {
-            if (i != _exlusiv&&i!=_exlusiv2)
-                exclus.Add(i);
+            if (i != _exclude_way_1&&i!=_exclude_way_2)
+                free_ways.Add(i);
         }
-        return exclus[Random.Range(0, exclus.Count)];
+        return free_ways[Random.Range(0, free_ways.Count)];
     }
     public float GetAccelerator()
     {
-        return acrade_accelerator;
+        return arcade_accelerator;
     }
 }

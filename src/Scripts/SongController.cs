@@ -14,14 +14,14 @@ public static class SongController
 	{
 		for (int i=1;i<31;i++)
 		{
-			TextAsset a = Resources.Load("Song_" + i) as TextAsset;
-			if(a == null || String.IsNullOrEmpty(a.text))
+			TextAsset song_text = Resources.Load("Song_" + i) as TextAsset;
+			if(song_text == null || String.IsNullOrEmpty(song_text.text))
 			{
 				Debug.Log("Такого уровня нету");
 				return;
 			}
 		 string[] sepp1=new string[] {"<>"};
-		string[] tmp_pars = a.text.Split( sepp1, StringSplitOptions.RemoveEmptyEntries);
+		string[] tmp_pars = song_text.text.Split( sepp1, StringSplitOptions.RemoveEmptyEntries);
 		
 		string inputText = tmp_pars[1].Replace(";", ",").Replace(" ", string.Empty).Replace("\t", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty).Replace("\\", string.Empty).Replace("\"+\"", string.Empty);
 
@@ -41,22 +41,22 @@ public static class SongController
 
 	public static Dictionary<int, VerseOf> GetSong(int _id)
 	{
-		List<string> tmp_firsthand_notes_codes_with_fantoms=new List<string>();
+		List<string> tmp_secondhand_notes_with_fantoms=new List<string>();
 		string [] sep  = new string[] { "," };
-		JsonData jsonvale = JsonMapper.ToObject(listLoadedSongDatas[_id-1].song_data);
+		JsonData json_song = JsonMapper.ToObject(listLoadedSongDatas[_id-1].song_data);
 		Dictionary<int, VerseOf> tmp_listVerse = new Dictionary<int, VerseOf>();
 
 		//ДЕЛЕНИЕ ПО КУПЛЕТАМ
-		for (int i=0;i< jsonvale["musics"].Count;i++)
+		for (int i=0;i< json_song["musics"].Count;i++)
 		{
-			string tmp=jsonvale["musics"][i]["scores"][1].ToString();
+			string tmp=json_song["musics"][i]["scores"][1].ToString();
 			tmp = tmp.Replace(";", ",");
 			string [] tmp_pars = tmp.Split( sep, StringSplitOptions.RemoveEmptyEntries  );
 			
-			tmp_firsthand_notes_codes_with_fantoms.Clear();
+			tmp_secondhand_notes_with_fantoms.Clear();
 			for (int k = 0; k < tmp_pars.Length; k++)
 			{
-				string f_duplicate = "empty";
+				string second_notes = "empty";
 				string code_str=("U");
 				int start = tmp_pars[k].IndexOf("[");
 				if (start != -1)
@@ -65,7 +65,7 @@ public static class SongController
 					int count_x = tmp_pars[k].Length - start + 1;
 					int count_y = tmp_pars[k].Length - end;
 					code_str = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
-					f_duplicate = tmp_pars[k].Substring(0, start);
+					second_notes = tmp_pars[k].Substring(0, start);
 				}
 				float multiple = 0;
 				if (code_str.Length == 1)
@@ -90,11 +90,11 @@ public static class SongController
 				{
 					if (t == 0)
 					{
-						tmp_firsthand_notes_codes_with_fantoms.Add(f_duplicate);
+						tmp_secondhand_notes_with_fantoms.Add(second_notes);
 					}
 					else
 					{
-						tmp_firsthand_notes_codes_with_fantoms.Add(string.Empty);
+						tmp_secondhand_notes_with_fantoms.Add(string.Empty);
                     }
 				}
 
@@ -103,13 +103,13 @@ public static class SongController
 			
 			//формируем класс опредленных нот с фантомами
 			List<Note> tmp_list_notes=new List<Note>();
-			VerseOf tmp2 = new VerseOf();
+			VerseOf verse = new VerseOf();
 			int index_fantom = 0;
-			tmp2.baseBeats = jsonvale["musics"][i]["baseBeats"].ToString();
-			tmp2.speed = int.Parse(jsonvale["musics"][i]["speed"].ToString());
-            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(tmp2.speed);
-			tmp2.id = i;
-			string tmp_ver = jsonvale["musics"][i]["scores"][0].ToString();
+			verse.baseBeats = json_song["musics"][i]["baseBeats"].ToString();
+			verse.speed = int.Parse(json_song["musics"][i]["speed"].ToString());
+            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(verse.speed);
+			verse.id = i;
+			string tmp_ver = json_song["musics"][i]["scores"][0].ToString();
 			tmp_ver = tmp_ver.Replace(";", ",");
 			tmp_pars = tmp_ver.Split(sep, StringSplitOptions.RemoveEmptyEntries);
 
@@ -117,26 +117,26 @@ public static class SongController
 
 			for (int k = 0; k < tmp_pars.Length; k++)
 			{
-				Note tmp3 = new Note();
+				Note note = new Note();
 				string str_code = "U";
 				if (tmp_pars[k].Contains("("))
 				{
-                    int koef_start_time = tmp_pars[k].IndexOf("(");
-					int koef_end_time = tmp_pars[k].IndexOf(")", koef_start_time);
-					int count_x = tmp_pars[k].Length - koef_start_time + 1;
-					int count_y = tmp_pars[k].Length - koef_end_time;
-					string tmp_str = tmp_pars[k].Substring(koef_start_time + 1, (count_x - count_y - 2));
-                    string delay_for_first_hand = tmp_pars[k].Substring(0, koef_start_time);
+                    int group_start = tmp_pars[k].IndexOf("(");
+					int group_end = tmp_pars[k].IndexOf(")", group_start);
+					int count_x = tmp_pars[k].Length - group_start + 1;
+					int count_y = tmp_pars[k].Length - group_end;
+					string group_notes = tmp_pars[k].Substring(group_start + 1, (count_x - count_y - 2));
+                    string delay_for_first_hand = tmp_pars[k].Substring(0, group_start);
                     if (string.IsNullOrEmpty(delay_for_first_hand))
                         delay_for_first_hand = "0";
-                    tmp3.time_delay_for_firsthand_notes= float.Parse(delay_for_first_hand, System.Globalization.CultureInfo.InvariantCulture);
+                    note.time_delay_for_firsthand_notes= float.Parse(delay_for_first_hand, System.Globalization.CultureInfo.InvariantCulture);
 
                     string [] sep3  = new string[] { "." };
-					string[] tmp_ne_pars = tmp_str.Split(sep3, StringSplitOptions.RemoveEmptyEntries);
+					string[] first_hand_notes = group_notes.Split(sep3, StringSplitOptions.RemoveEmptyEntries);
 					//ЗНАЧИТ ЭТО ПЕРВЫЕ РУКИ СОБОРКА
-					for (int t = 0; t < tmp_ne_pars.Length; t++)
+					for (int t = 0; t < first_hand_notes.Length; t++)
 					{
-						tmp3.listNotesFirstHand.Add(tmp_ne_pars[t]);
+						note.listNotesFirstHand.Add(first_hand_notes[t]);
 					}
 
 
@@ -152,7 +152,7 @@ public static class SongController
 					str_code = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
 					if (!tmp_pars[k].Contains("("))
 					{
-						tmp3.listNotesFirstHand.Add(tmp_pars[k].Substring(0, start));
+						note.listNotesFirstHand.Add(tmp_pars[k].Substring(0, start));
 
 					}
 				}
@@ -161,7 +161,7 @@ public static class SongController
 					str_code = tmp_pars[k];
 				}
 
-				tmp3.cod = str_code; 
+				note.cod = str_code; 
 
 
 
@@ -190,7 +190,7 @@ public static class SongController
 					{
 						if (str_code != ("M"))
 						{
-							tmp3.listSecondNotes.Add(new SecondHandNote(tmp_firsthand_notes_codes_with_fantoms[index_fantom]));
+							note.listSecondNotes.Add(new SecondHandNote(tmp_secondhand_notes_with_fantoms[index_fantom]));
 							index_fantom++;
                             iterator_chetn_models = 0;
 						}
@@ -198,7 +198,7 @@ public static class SongController
 						//обеработка средних нот, они дуют фантомов с шагом через единоицу
 						if (str_code == ("M")&&(iterator_chetn_models%2==0))
 						{
-							tmp3.listSecondNotes.Add(new SecondHandNote(tmp_firsthand_notes_codes_with_fantoms[index_fantom]));
+							note.listSecondNotes.Add(new SecondHandNote(tmp_secondhand_notes_with_fantoms[index_fantom]));
 							index_fantom++;
 						}
 						
@@ -207,12 +207,12 @@ public static class SongController
 					iterator_chetn_models++;
 
 
-					tmp_list_notes.Add(tmp3);
+					tmp_list_notes.Add(note);
 				
 			}
 
-			tmp2.listFirstHand = tmp_list_notes;
-			tmp_listVerse.Add(i, tmp2);
+			verse.listFirstHand = tmp_list_notes;
+			tmp_listVerse.Add(i, verse);
 		}
 
 

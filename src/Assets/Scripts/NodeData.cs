@@ -122,18 +122,18 @@ public class NodeData : MonoBehaviour {
 				int index_time_notes = _notes.IndexOf("(");
                 if (index_time_notes != -1)
                 {
-					int index_little_break_index_2 = _notes.IndexOf(")", index_time_notes);
+					int index_end_notes = _notes.IndexOf(")", index_time_notes);
 
 					int first_spot = _notes.Length - index_time_notes + 1;
-					int second_spot = _notes.Length - index_little_break_index_2;
+					int second_spot = _notes.Length - index_end_notes;
 
-					string zazazazaza = _notes.Substring(index_time_notes + 1, first_spot - second_spot - 2);
+					string group_notes = _notes.Substring(index_time_notes + 1, first_spot - second_spot - 2);
 
 					if(index_time_notes != 0){
 						float _timer = float.Parse(_notes.Substring(0, index_time_notes), System.Globalization.CultureInfo.InvariantCulture);
-						StartCoroutine(PlayCascadSecondHend(zazazazaza, _timer));
+						StartCoroutine(PlayCascadSecondHend(group_notes, _timer));
 					} else {
-						foreach(string note in zazazazaza.Split('.')) SoundController.GetInstance().PlayNoteSecondHand(note);
+						foreach(string note in group_notes.Split('.')) SoundController.GetInstance().PlayNoteSecondHand(note);
 					}
 				}
 			} else {
@@ -152,9 +152,9 @@ public class NodeData : MonoBehaviour {
 
 	IEnumerator PlayCascadSecondHend(string _notes, float _timer){
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode){
-			float settedBeatSpeed = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
-			float ariDeltaTime = Core.GetInstance().mc_PlayMap.GetAccelerator();
-			float x = (settedBeatSpeed + ariDeltaTime) * 100 / settedBeatSpeed;
+			float settedBeatSpeed = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
+			float arcadeAccelerator = Core.GetInstance().mc_PlayMap.GetAccelerator();
+			float x = (settedBeatSpeed + arcadeAccelerator) * 100 / settedBeatSpeed;
 			float l = x - 100;
 			float k = _timer * l / 100;
 
@@ -182,9 +182,9 @@ public class NodeData : MonoBehaviour {
 
 	IEnumerator PlayCascadFirstHend(List<string> _list_notes_id, float _timer){
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode){
-			float settedBeatSpeed = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
-			float ariDeltaTime = Core.GetInstance().mc_PlayMap.GetAccelerator();
-			float x = (settedBeatSpeed + ariDeltaTime) * 100 / settedBeatSpeed;
+			float settedBeatSpeed = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
+			float arcadeAccelerator = Core.GetInstance().mc_PlayMap.GetAccelerator();
+			float x = (settedBeatSpeed + arcadeAccelerator) * 100 / settedBeatSpeed;
 			float l = x - 100;
 			float k = _timer * l / 100;
 
