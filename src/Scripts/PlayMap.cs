@@ -38,8 +38,6 @@ public class PlayMap : MonoBehaviour
 
 	private Dictionary<int,VerseOf> listSongNotes=new Dictionary<int,VerseOf>();
 
-    private string fantom_verable = "fantome verable";
-
 	private void Awake()
 	{
 	}
@@ -88,8 +86,7 @@ public class PlayMap : MonoBehaviour
 
         if (isPlayGame)
         {
-            Vector2 inc = new Vector2(0, 0);
-            Vector3 tmp_vec = Camera.main.ScreenToWorldPoint(inc);
+            Vector3 tmp_vec = Camera.main.ScreenToWorldPoint(Vector2.zero);
             int layerMask = 1 << 8;
             RaycastHit2D[] hits = Physics2D.RaycastAll(new Vector2(tmp_vec.x, tmp_vec.y), Vector2.right, 100, layerMask);
             if (hits.Length == 0)
@@ -154,7 +151,7 @@ public class PlayMap : MonoBehaviour
         float half_way_width = way_width / 2f;
         Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(way_width, 0, 0));
 
-        Vector3 v2 = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector3 v2 = Camera.main.ScreenToWorldPoint(Vector3.zero);
         float w = ((v.x - v2.x) * 100)/ 1.465f;
         size_scale_node = (1.1f * w)/ 100;
 
@@ -254,7 +251,7 @@ public class PlayMap : MonoBehaviour
         baseBeats = listSongNotes[last_pos_in_vert].baseBeats;
 
         NodeData nd = InstanceNode(listSongNotes[last_pos_in_vert].listFirstHand[last_pos_in_song].cod + "_"+ baseBeats);
-        if (nd.cod_id == ("M_0.5")||nd.cod_id == ("L_0.5")|| nd.cod_id == ("M_0.25"))
+        if (nd.cod_id == "M_0.5"||nd.cod_id == "L_0.5"|| nd.cod_id == "M_0.25")
         {
             nd.spr.sprite = listPokemonsSprites[Random.Range(0, listPokemonsSprites.Count)];
         }
@@ -269,9 +266,9 @@ public class PlayMap : MonoBehaviour
             pos_y = tmp_nd.top_point.position.y;
             way = tmp_nd.way;
             exclude_way = tmp_nd.way;
-            if (nd.cod_id == ("M_0.5")) count_m_code++;
-            if (nd.cod_id != ("M_0.5")) count_m_code = 0;
-            if (tmp_nd.cod_id == ("M_0.5") && nd.cod_id == ("M_0.5"))
+            if (nd.cod_id == "M_0.5") count_m_code++;
+            if (nd.cod_id != "M_0.5") count_m_code = 0;
+            if (tmp_nd.cod_id == "M_0.5" && nd.cod_id == "M_0.5")
             {
                 if (count_m_code != 3)
                 {
@@ -288,7 +285,7 @@ public class PlayMap : MonoBehaviour
                     exclude_way = tmp_nd2.way;
                 }
             }
-            if (listNodesInWork.Count > 2 && tmp_nd.cod_id == ("M_0.5") && nd.cod_id!= ("M_0.5"))
+            if (listNodesInWork.Count > 2 && tmp_nd.cod_id == "M_0.5" && nd.cod_id!= "M_0.5")
             {
                     NodeData tmp_nd2 = listNodesInWork[listNodesInWork.Count - 3];
                     exclude_way = tmp_nd2.way;
@@ -349,7 +346,7 @@ public class PlayMap : MonoBehaviour
 		listNodesInWork.Remove(_nd);
 		listNodesBuffer.Add(_nd);
         _nd.tr.position = new Vector3(-7,0, _nd.tr.position.z);
-        if (_nd.cod_id == ("L_0.5") || _nd.cod_id == ("M_0.5") || _nd.cod_id == ("M_0.25"))
+        if (_nd.cod_id == "L_0.5" || _nd.cod_id == "M_0.5" || _nd.cod_id == "M_0.25")
         {
             _nd.single_hide.Reset();
             _nd.single_hide.enabled = false;

@@ -40,7 +40,7 @@ public class SaveManager : MonoBehaviour
 
             if (isFirstLoad || session_item_pars.Length < Core.GetInstance().mc_Menu_GUI.listSongItems.Count)
             {
-				song_item.isOpen = (price == 0)? true: false;
+				song_item.isOpen = price == 0;
 
                 song_item.InitStars(0);
             }
@@ -75,7 +75,7 @@ public class SaveManager : MonoBehaviour
         List<SongItem> list_songs = Core.GetInstance().mc_Menu_GUI.listSongItems;
         for (int i = 0; i < list_songs.Count; i++)
         {
-            result += string.Empty + list_songs[i].count_open_stars + "," + list_songs[i].isOpen.ToString();
+            result += list_songs[i].count_open_stars + "," + list_songs[i].isOpen.ToString();
 			result += "^";
 		}
 

@@ -57,14 +57,12 @@ public static class SongController
 			for (int k = 0; k < tmp_pars.Length; k++)
 			{
 				string second_notes = "empty";
-				string code_str=("U");
+				string code_str="U";
 				int start = tmp_pars[k].IndexOf("[");
 				if (start != -1)
 				{
 					int end = tmp_pars[k].IndexOf("]", start);
-					int count_x = tmp_pars[k].Length - start + 1;
-					int count_y = tmp_pars[k].Length - end;
-					code_str = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
+					code_str = tmp_pars[k].Substring(start + 1, end - start - 1);
 					second_notes = tmp_pars[k].Substring(0, start);
 				}
 				float multiple = 0;
@@ -123,9 +121,7 @@ public static class SongController
 				{
                     int group_start = tmp_pars[k].IndexOf("(");
 					int group_end = tmp_pars[k].IndexOf(")", group_start);
-					int count_x = tmp_pars[k].Length - group_start + 1;
-					int count_y = tmp_pars[k].Length - group_end;
-					string group_notes = tmp_pars[k].Substring(group_start + 1, (count_x - count_y - 2));
+					string group_notes = tmp_pars[k].Substring(group_start + 1, group_end - group_start - 1);
                     string delay_for_first_hand = tmp_pars[k].Substring(0, group_start);
                     if (string.IsNullOrEmpty(delay_for_first_hand))
                         delay_for_first_hand = "0";
@@ -142,14 +138,11 @@ public static class SongController
 
 				}
 				//дополнительный заход на анализ, есть ли в ноте дополник в квадратных скобках
-				int test = tmp_pars[k].IndexOf("[");
-				if (test != -1)
+				if (tmp_pars[k].Contains("["))
 				{
 					int start = tmp_pars[k].IndexOf("[");
 					int end = tmp_pars[k].IndexOf("]", start);
-					int count_x = tmp_pars[k].Length - start + 1;
-					int count_y = tmp_pars[k].Length - end;
-					str_code = tmp_pars[k].Substring(start + 1, (count_x - count_y - 2));
+					str_code = tmp_pars[k].Substring(start + 1, end - start - 1);
 					if (!tmp_pars[k].Contains("("))
 					{
 						note.listNotesFirstHand.Add(tmp_pars[k].Substring(0, start));
@@ -188,7 +181,7 @@ public static class SongController
 				
 					for (int j = 0; j < model_count; j++)
 					{
-						if (str_code != ("M"))
+						if (str_code != "M")
 						{
 							note.listSecondNotes.Add(new SecondHandNote(tmp_secondhand_notes_with_fantoms[index_fantom]));
 							index_fantom++;
@@ -196,14 +189,14 @@ public static class SongController
 						}
 
 						//обеработка средних нот, они дуют фантомов с шагом через единоицу
-						if (str_code == ("M")&&(iterator_chetn_models%2==0))
+						if (str_code == "M"&&(iterator_chetn_models%2==0))
 						{
 							note.listSecondNotes.Add(new SecondHandNote(tmp_secondhand_notes_with_fantoms[index_fantom]));
 							index_fantom++;
 						}
 						
 					}
-				if (str_code == ("M"))
+				if (str_code == "M")
 					iterator_chetn_models++;
 
 

@@ -53,7 +53,7 @@ public class Menu_GUI : MonoBehaviour {
     public void InitSongsUI(){
 
 		foreach(SongData sd in SongController.listLoadedSongDatas){
-			GameObject new_song_item_ui = Instantiate(song_item_ui) as GameObject;
+			GameObject new_song_item_ui = Instantiate(song_item_ui);
 			
 			new_song_item_ui.transform.SetParent(content_screoll_ui, false);
 			

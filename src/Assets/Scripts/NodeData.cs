@@ -124,10 +124,7 @@ public class NodeData : MonoBehaviour {
                 {
 					int index_end_notes = _notes.IndexOf(")", index_time_notes);
 
-					int first_spot = _notes.Length - index_time_notes + 1;
-					int second_spot = _notes.Length - index_end_notes;
-
-					string group_notes = _notes.Substring(index_time_notes + 1, first_spot - second_spot - 2);
+					string group_notes = _notes.Substring(index_time_notes + 1, index_end_notes - index_time_notes - 1);
 
 					if(index_time_notes != 0){
 						float _timer = float.Parse(_notes.Substring(0, index_time_notes), System.Globalization.CultureInfo.InvariantCulture);
