@@ -299,7 +299,7 @@ public class PlayMap : MonoBehaviour
         nd.way = tmp;
         nd.tr.position = new Vector3(listWayPositions[tmp] , pos_y, nd.tr.position.z);
 		nd.mc_Note= listSongNotes[last_pos_in_vert].listFirstHand[last_pos_in_song];
-		nd.InithandPoints();
+		nd.InitHandPoints();
 		last_pos_in_song++;
 
 

@@ -211,7 +211,7 @@ public class NodeData : MonoBehaviour {
 		slize_top.localPosition = new Vector2(slize_top.localPosition.x, 0.40f);
 	}
 
-	public void InithandPoints(){	
+	public void InitHandPoints(){	
 		
 		if(slize_top != null){
 			slize_top.gameObject.SetActive(true);
