@@ -138,9 +138,9 @@ public static class SongController
 
 				}
 				//дополнительный заход на анализ, есть ли в ноте дополник в квадратных скобках
-				if (tmp_pars[k].Contains("["))
+				int start = tmp_pars[k].IndexOf("[");
+				if (start != -1)
 				{
-					int start = tmp_pars[k].IndexOf("[");
 					int end = tmp_pars[k].IndexOf("]", start);
 					str_code = tmp_pars[k].Substring(start + 1, end - start - 1);
 					if (!tmp_pars[k].Contains("("))
